@@ -42,7 +42,7 @@ namespace ReportPro3 {
 			_Values["variable " + name + " " + type] = value.ToString();
 		}
 		public void SetVariableStringAttribute(uint type, string name, uint id, string value) {
-			_Values["variable " + name + " " + id] = value;
+			_Values["variable " + name + " " + type + " " + id] = value;
 		}
 		public void Preview() {
 			Write("Preview");

@@ -28,7 +28,7 @@ public class RP3ReportTests {
 			"report 11015 = Faktúry", "report 11022 = PDF",
 			"table FAKTURY 2000 = UCTO", "table FAKTURY 2001 = tajne", "table FAKTURY 2004 = ROK=2026", "table FAKTURY 2008 = DATUM", "table FAKTURY 2013 = jano",
 			"table POLOZKY 2000 = UCTO", "table POLOZKY 2001 = tajne", "table POLOZKY 2013 = jano",
-			"variable P_FIRMA 13001 = ACME", "variable P_FIRMA 2 = ACME", "variable P_ROK 1 = 2026", "variable T_NADPIS 1 = Zoznam faktúr"
+			"variable P_FIRMA 2 = ACME", "variable P_FIRMA 2 13001 = ACME", "variable P_ROK 1 = 2026", "variable T_NADPIS 1 = Zoznam faktúr"
 		}, Output(() => Open(path).Preview()).Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries));
 	}
 
@@ -55,7 +55,8 @@ public class RP3ReportTests {
 	}
 
 	[Fact]
-	public void SqlServerConnectionAndNieOrderByAreNotSet() {
+	public void SqlServerOrMissingConnectionAndNieOrderByAreNotSet() {
+		Assert.DoesNotContain("FAKTURY 2013", Output(() => new RP3Report(new ShellWindow("Účtovníctvo"), null, Report("FAKTURY\n"), "", "", "", "", "", null).Print()));
 		string output = Output(() => Open(Report("FAKTURY\n"), "SQLSERVER", "nie zoradiť").Print());
 		Assert.DoesNotContain("FAKTURY 2000", output);
 		Assert.DoesNotContain("FAKTURY 2008", output);

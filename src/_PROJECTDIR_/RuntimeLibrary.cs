@@ -67,8 +67,10 @@ public class RP3Report {
 				if (! Empty(sqlSpojenie) && !Empty(sqlSpojenie.DataSource) && AllTrim(((string)sqlSpojenie.DataSource)) != "SQLSERVER") {
 					_Report.SetTableStringAttribute((uint)x,oDatovyZdroj,Table_ConnectDataSource,((string)sqlSpojenie.DataSource));
 				}
-				_Report.SetTableStringAttribute((uint)x,oDatovyZdroj,Table_LoginID,((string)sqlSpojenie.UserID));
-				_Report.SetTableStringAttribute((uint)x,oDatovyZdroj,Table_Password,((string)sqlSpojenie.Password));
+				if (! Empty(sqlSpojenie)) {
+					_Report.SetTableStringAttribute((uint)x,oDatovyZdroj,Table_LoginID,((string)sqlSpojenie.UserID));
+					_Report.SetTableStringAttribute((uint)x,oDatovyZdroj,Table_Password,((string)sqlSpojenie.Password));
+				}
 				if (x == 1){
 					if (! Empty(sqlPodmienka)) {
 						_Report.SetTableStringAttribute(1u,oDatovyZdroj,SQLTable_Where,sqlPodmienka);
@@ -88,7 +90,7 @@ public class RP3Report {
 						if (parametre[y - 1,2] == 2) {
 							if (!Empty(parametre[y - 1,0]) || (parametre[y - 1,0] != __Usual._NIL)) {
 								_Report.SetVariableValue(VT_ATTRIBUTED,((string)parametre[y - 1,0]),parametre[y - 1,1]);
-								_Report.SetVariableStringAttribute((uint)x,((string)parametre[y - 1,0]),Variable_AttributeString,((string)parametre[y - 1,1]));
+								_Report.SetVariableStringAttribute(VT_ATTRIBUTED,((string)parametre[y - 1,0]),Variable_AttributeString,((string)parametre[y - 1,1]));
 							}
 						}
 						else {
