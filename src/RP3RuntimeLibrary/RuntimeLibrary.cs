@@ -37,7 +37,7 @@ public class RP3Report {
 			throw new Exception("Zostava - "+ cestaZostavy +" neexistuje.");
 		}
 		_oOwnerWindow = pOwnerWindow;
-		_OwnerWindow = new cWindow((__Usual)_oOwnerWindow.Handle());
+		_OwnerWindow = new cWindow(_oOwnerWindow.Handle());
 		_App = new cApp();
 		_App.AppName = _OwnerWindow.Caption;
 		Initialize();
@@ -51,7 +51,7 @@ public class RP3Report {
 		int nLenParametre;
 		if (!Empty(_oOwnerWindow)) {
 			VOWin32APILibrary.Functions.UpdateWindow(_oOwnerWindow.Handle(0));
-			this._Report = new rpReport((__Usual)_OwnerWindow);
+			_Report = new rpReport(_OwnerWindow);
 			_Report.LoadReport(cestaZostavy);
 		} else {
 			throw new Exception("Nebolo inicializované okno volajúceho programu.");
